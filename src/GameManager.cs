@@ -103,9 +103,12 @@ public class GameManager : MonoBehaviour
                 spchbbl1.SetActive(true);
                 spchbbl2.SetActive(true);
 
-                // This runs on every ROUNDSTARTING frame, so the sound plays and both spawners
-                // spawn once per frame until the countdown ends.
-                sounds.PlayOneShot(sounds.conveyorBelt);
+                // This runs on every ROUNDSTARTING frame: the sound plays on the first one only,
+                // before the timer counts down, and each spawner spawns once, as canSpawn allows.
+                if (timer == maxIntroTimer)
+                {
+                    sounds.PlayOneShot(sounds.conveyorBelt);
+                }
                 
                 introTimerText.gameObject.SetActive(true);
                 menu.SetActive(false);
@@ -133,6 +136,8 @@ public class GameManager : MonoBehaviour
                 }
                 if (introTimerText.text == "-1")
                 {
+                    // "GO!" stays shown for this last frame, until PLAY hides the intro text.
+                    introTimerText.text = "GO!";
                     SetState(GameState.PLAY);
                     // The timer is reused for the game clock, so it has to be reset here before
                     // PLAY counts it down.
