@@ -109,7 +109,13 @@ public class PlayerAnimation : MonoBehaviour
     {
         animator.Play("Shove");
         ik.isShoving = true;
-        // Set directly rather than smoothed, so the hand lets go at once for the shove animation.
+        // Set directly rather than smoothed, so the hand lets go at once for the shove animation. A
+        // running blend is stopped, or it would overwrite the weight on the next frame.
+        if (runningSmoothIKCoroutine != null)
+        {
+            StopCoroutine(runningSmoothIKCoroutine);
+        }
+
         ik.ikWeight = 0;
         // The direction is passed along but Shoving does not use it.
         StartCoroutine(Shoving(0.5f, direction));

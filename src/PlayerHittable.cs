@@ -14,6 +14,7 @@ public class PlayerHittable : MonoBehaviour
     private PlayerMovement playerMovement;
     
     private PlayerInteractionTarget interactionTarget;
+    private Coroutine unstunCoroutine;
 
     public void Start()
     {
@@ -37,8 +38,13 @@ public class PlayerHittable : MonoBehaviour
         playerState.ChangeState(PlrState.STUNNED);
         playerMovement.FaceTowards(player.transform.position);
 
-        // Being hit again while stunned starts another timer, so GetUp can fire more than once.
-        StartCoroutine(UnstunAfter(secondsToBeStunnedFor));
+        // Being hit again while stunned restarts the timer, so GetUp fires once, after the last hit.
+        if (unstunCoroutine != null)
+        {
+            StopCoroutine(unstunCoroutine);
+        }
+
+        unstunCoroutine = StartCoroutine(UnstunAfter(secondsToBeStunnedFor));
     }
 
     private IEnumerator UnstunAfter(float seconds)

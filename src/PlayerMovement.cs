@@ -17,6 +17,7 @@ public class PlayerMovement : MonoBehaviour
     public Vector2 currentDirection;
 
     private bool forceFaceTowards;
+    private Coroutine faceTowardsCoroutine;
     
     void Start()
     {
@@ -88,6 +89,12 @@ public class PlayerMovement : MonoBehaviour
         // The target is flattened to the player's height, so the player only turns around the
         // vertical axis.
         position.y = transform.position.y;
-        StartCoroutine(LerpToFaceTowards(position - transform.position, 0.5f));
+        // A new turn replaces a running one, so the old one cannot clear forceFaceTowards early.
+        if (faceTowardsCoroutine != null)
+        {
+            StopCoroutine(faceTowardsCoroutine);
+        }
+
+        faceTowardsCoroutine = StartCoroutine(LerpToFaceTowards(position - transform.position, 0.5f));
     }
 }

@@ -291,6 +291,15 @@ public class RobotScript : MonoBehaviour
         //Play Effect for tool
         if (incompleteList.Count > 0)
             PlayParticleEffectForTool(incompleteList[0].name);
+        else
+        {
+            // A repaired robot shows no effect.
+            genericParticleEffect.SetActive(false);
+            foreach (GameObject go in particleEffects)
+            {
+                go.SetActive(false);
+            }
+        }
     }
 
     /// <summary>

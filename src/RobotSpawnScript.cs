@@ -68,8 +68,8 @@ public class RobotSpawnScript : MonoBehaviour
     }
     /// <summary>
     /// Restarts itself after each 0.01 second wait, moving 7 * deltaTime along -z per step.
-    /// Unrepaired robots stop once z is at or below -7.46; repaired ones keep going until Update
-    /// destroys them.
+    /// Unrepaired robots stop once z is at or below -7.46, or once repaired on the way in, as Update
+    /// then starts the walk-away; repaired ones keep going until Update destroys them.
     /// </summary>
     IEnumerator MoveForward(GameObject robot)
     {
@@ -87,6 +87,7 @@ public class RobotSpawnScript : MonoBehaviour
             {
                 robot.transform.position += new Vector3(0, 0, -7 * Time.deltaTime);
                 yield return new WaitForSeconds(0.01f);
+                if (!robot.GetComponent<RobotScript>().robot.isRepaired)
                 StartCoroutine(MoveForward(robot));
             }
         }
