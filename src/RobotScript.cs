@@ -292,19 +292,13 @@ public class RobotScript : MonoBehaviour
         if (incompleteList.Count > 0)
             PlayParticleEffectForTool(incompleteList[0].name);
         else
-        {
-            // A repaired robot shows no effect.
-            genericParticleEffect.SetActive(false);
-            foreach (GameObject go in particleEffects)
-            {
-                go.SetActive(false);
-            }
-        }
+            PlayParticleEffectForTool(null);
     }
 
     /// <summary>
     /// Deactivates every effect first so that at most one is active. A tool without an effect of
-    /// the same name falls back to the generic one.
+    /// the same name falls back to the generic one, and a null name, once nothing is left to
+    /// repair, leaves every effect off.
     /// </summary>
     public void PlayParticleEffectForTool(string toolName)
     {
@@ -324,7 +318,7 @@ public class RobotScript : MonoBehaviour
             foundEffect = genericParticleEffect;
         }
 
-        foundEffect.SetActive(true);
+        foundEffect.SetActive(toolName != null);
     }
 
     /// <summary>
