@@ -17,7 +17,7 @@ public class RobotManager : MonoBehaviour
         // empty robotPrefabs array makes the indexing below fail.
         int randomIndex = Random.Range(0, robotPrefabs.Length);
 
-        currentRobot = (GameObject)Instantiate(robotPrefabs[randomIndex], transform.position, Quaternion.identity);
+        currentRobot = Instantiate(robotPrefabs[randomIndex], transform.position, Quaternion.identity);
         currentRobot.GetComponent<RobotScript>().GenerateRobot(playerIndex);
         robotList.Add(currentRobot);
 
