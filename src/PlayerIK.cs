@@ -72,11 +72,9 @@ public class PlayerIK : MonoBehaviour
             return;
         }
         
-        float targetWeight = ikWeight;
-
-        animator.SetLookAtWeight(targetWeight);
-        animator.SetIKPositionWeight(AvatarIKGoal.RightHand, targetWeight);
-        animator.SetIKRotationWeight(AvatarIKGoal.RightHand, targetWeight);
+        animator.SetLookAtWeight(ikWeight);
+        animator.SetIKPositionWeight(AvatarIKGoal.RightHand, ikWeight);
+        animator.SetIKRotationWeight(AvatarIKGoal.RightHand, ikWeight);
 
         animator.SetLookAtPosition(reachTowards.position);
         animator.SetIKPosition(AvatarIKGoal.RightHand, reachTowards.position);

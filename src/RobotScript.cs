@@ -153,9 +153,7 @@ public class RobotScript : MonoBehaviour
     /// </summary>
     int GetPlayerIndex(GameObject player)
     {
-        string name = player.name;
-        string toParse = "Player";
-        return int.Parse(name.Replace(toParse, ""));
+        return int.Parse(player.name.Replace("Player", ""));
     }
 
     /// <summary>

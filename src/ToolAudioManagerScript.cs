@@ -36,8 +36,7 @@ public class ToolAudioManagerScript : MonoBehaviour
         }
 
         // Needs an AudioSource on this GameObject.
-        AudioSource src = GetComponent<AudioSource>();
-        toolEffectAudio = src;
+        toolEffectAudio = GetComponent<AudioSource>();
     }
 
     void Update()
