@@ -24,11 +24,11 @@ public class ToolSpawnerScript : MonoBehaviour
 
         for (int i = 0; i < 10; i++)
         {
-            ToolToSpawn go = new ToolToSpawn();
-            tools.Add(go);
+            ToolToSpawn toolToSpawn = new ToolToSpawn();
+            tools.Add(toolToSpawn);
             int rand = Random.Range(0, availableTools.Count);
-            go.spawnPoint = shuffledSpawnPoints[i];
-            go.toolNumber = availableTools[rand];
+            toolToSpawn.spawnPoint = shuffledSpawnPoints[i];
+            toolToSpawn.toolNumber = availableTools[rand];
             // Removing the drawn entry keeps a tool from spawning twice; availableTools needs at
             // least ten entries.
             availableTools.RemoveAt(rand);
